@@ -1,0 +1,558 @@
+namespace KNmIfinaBD
+{
+    using KactusDiscovery;
+    using System;
+    using System.Runtime.InteropServices;
+    using System.ServiceModel;
+
+    [ClassInterface(ClassInterfaceType.AutoDual), ComVisible(true), Guid("62616080-0C3B-4CBC-96A0-3F29AE0A6EA0"), ProgId("KNmIfinaBD.KNmIfina")]
+    public class KNmIfina : Midas.IAppServer, IKNmIfina, IDisposable
+    {
+        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private ServiceReference.IKNmIfinaWCF com;
+        private object g_data_in;
+        private object g_data_out;
+        private string g_Txterror;
+        private string g_valueA;
+        private string g_valueB;
+
+        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            object objA;
+            object obj3;
+            object obj4;
+            try
+            {
+                objA = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (objA == null)
+                {
+                    return DBNull.Value;
+                }
+                return objA;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (obj3 == null)
+                {
+                    return DBNull.Value;
+                }
+                return obj3;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (obj4 == null)
+                {
+                    return DBNull.Value;
+                }
+                return obj4;
+            }
+            catch (Exception exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + exception2.Message);
+            }
+        }
+
+        public object AS_DataRequest(string ProviderName, object Data)
+        {
+            object[] objArray2;
+            if (!(Data is DBNull))
+            {
+                objArray2 = (object[])Data;
+            }
+            else
+            {
+                objArray2 = new object[] { "" };
+            }
+            try
+            {
+                return this.com.AS_DataRequest(ProviderName, objArray2);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return this.com.AS_DataRequest(ProviderName, objArray2);
+            }
+            catch (TimeoutException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + this.Message);
+            }
+            catch (Exception exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + exception3.Message);
+            }
+        }
+
+        public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
+        {
+            try
+            {
+                this.com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + exception4.Message);
+            }
+        }
+
+        public object AS_GetParams(string ProviderName, ref object OwnerData)
+        {
+            try
+            {
+                return this.com.AS_GetParams(ProviderName, ref OwnerData);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return this.com.AS_GetParams(ProviderName, ref OwnerData);
+            }
+            catch (TimeoutException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + this.Message);
+            }
+            catch (Exception exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + exception3.Message);
+            }
+        }
+
+        public object AS_GetProviderNames()
+        {
+            try
+            {
+                return this.com.AS_GetProviderNames();
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return this.com.AS_GetProviderNames();
+            }
+            catch (TimeoutException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + this.Message);
+            }
+            catch (Exception exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + exception3.Message);
+            }
+        }
+
+        public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
+        {
+            if (CommandText == null)
+            {
+                CommandText = "";
+            }
+            if (Params is DBNull)
+            {
+                Params = "";
+            }
+            object[] objA;
+            if (Params is object[] && !(Params is DBNull))
+            {
+                objA = (object[])Params;
+            }
+            else
+            {
+                objA = new object[] { Params };
+            }
+            try
+            {
+                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                Params = "";
+                return obj2;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                Params = "";
+                return obj3;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                Params = "";
+                return obj4;
+            }
+            catch (Exception exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + exception2.Message);
+            }
+        }
+
+        public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
+        {
+            try
+            {
+                return this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                return this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+            }
+            catch (TimeoutException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + this.Message);
+            }
+            catch (Exception exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + exception3.Message);
+            }
+        }
+        public System.DateTime BuscarFechaServidor()
+        {
+			try
+            {
+                return this.com.BuscarFechaServidor();
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public void ActualizarSalidas(string pStCodProg)
+        {
+            try
+            {
+                this.com.ActualizarSalidas(pStCodProg);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+		public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
+        {
+            try
+            {
+                object[] pArrProgramaE = (object[])pArrPrograma;
+                object[] pDataOUTE;
+
+                this.com.BuscarPathProgramaArreglo(pArrProgramaE, pStParams, pStTipUsua, pStCodUsua, out pDataOUTE);
+                pDataOUT = pDataOUTE;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public int GenerarRMT(object pDataIN)
+        {
+			try
+            {
+                object[] pDataINE = (object[])pDataIN;
+                int value = this.com.GenerarRMT(pDataINE);
+				return value;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+		}
+        public void AsignaEmpresa(object pDataIN)
+        {
+            try
+            {
+                object[] pDataINE = (object[])pDataIN;
+                this.com.AsignaEmpresa(pDataINE);
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
+        {	
+            try
+            {
+                object[] pDataINE = (object[])pDataIN;
+                object[] pDataOUTE;
+                int value = this.com.EjecutarSQL(pDataINE, out pDataOUTE, out pStError);
+                pDataOUT = pDataOUTE;
+                return value;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException)
+            {
+                this.InicializaServer();
+                object[] pDataINE = (object[])pDataIN;
+                object[] pDataOUTE;
+                int value = this.com.EjecutarSQL(pDataINE, out pDataOUTE, out pStError);
+                pDataOUT = pDataOUTE;
+                return value;
+            }
+            catch (TimeoutException)
+            {
+                this.InicializaServer();
+                object[] pDataINE = (object[])pDataIN;
+                object[] pDataOUTE;
+                int value = this.com.EjecutarSQL(pDataINE, out pDataOUTE, out pStError);
+                pDataOUT = pDataOUTE;
+                return value;
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public int procesar(object pDataIn, out object pDataOut, out string pStError)
+        {
+            try
+            {
+                object[] pDataInE = (object[])pDataIn;
+                object[] pDataOutE;
+                int value = this.com.procesar(pDataInE, out pDataOutE, out pStError);
+                pDataOut = pDataOutE;
+				return value;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public int progreso(object pDataIn, out object pDataOut, out string pStError)
+        {
+            try
+            {
+                object[] pDataInE = (object[])pDataIn;
+                object[] pDataOutE;
+                int value = this.com.progreso(pDataInE, out pDataOutE, out pStError);
+                pDataOut = pDataOutE;
+				return value;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + "  " + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + "  " + exception4.Message);
+            }
+        }
+        public int Generic(object pDataIN, out object pDataOUT)
+        {
+            object[] objArray;
+            if (pDataIN is DBNull)
+            {
+                objArray = new object[] { "" };
+            }
+            else
+            {
+                objArray = (object[])pDataIN;
+            }
+            try
+            {
+                object[] objArray2;
+                int num = this.com.Generic(objArray, out objArray2);
+                pDataOUT = objArray2;
+                return num;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                throw new COMException(exception2.GetType().FullName + this.Message);
+            }
+            catch (TimeoutException exception3)
+            {
+                throw new COMException(exception3.GetType().FullName + this.Message);
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.GetType().FullName + exception4.Message);
+            }
+        }
+
+        public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
+        {
+            try
+            {
+                this.g_data_in = p_data_in;
+                object[] pDataIN = (object[])p_data_in;
+                object[] pDataOUT;
+                int value = this.com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                p_data_out = pDataOUT;
+                return value;
+            }
+            catch (FaultException exception)
+            {
+                throw new COMException(exception.Message);
+            }
+            catch (CommunicationException exception2)
+            {
+                p_data_out = 0;
+                p_txtError = exception2.Message;
+                return 0;
+            }
+            catch (TimeoutException exception3)
+            {
+                p_data_out = 0;
+                p_txtError = exception3.Message;
+                return 0;
+            }
+            catch (Exception exception4)
+            {
+                throw new COMException(exception4.Message);
+            }
+        }
+
+        public void Set_Appserver(string valueA, string valueB)
+        {
+            this.g_valueA = valueA;
+            this.g_valueB = valueB;
+            ServiceWrapper<ServiceReference.IKNmIfinaWCF> wrapper = new ServiceWrapper<ServiceReference.IKNmIfinaWCF>(valueA, valueB);
+            this.com = wrapper.Channel;
+        }
+
+        private void InicializaServer()
+        {
+            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
+            {
+                throw new COMException(this.g_Txterror);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (this.com != null)
+            {
+                if (((IClientChannel)this.com).State == CommunicationState.Faulted)
+                {
+                    ((IClientChannel)this.com).Abort();
+                }
+                else
+                {
+                    ((IClientChannel)this.com).Close();
+                }
+            }
+        }
+    }
+}

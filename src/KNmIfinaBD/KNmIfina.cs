@@ -20,7 +20,6 @@ namespace KNmIfinaBD
         {
             object objA;
             object obj3;
-            object obj4;
             try
             {
                 objA = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -44,15 +43,10 @@ namespace KNmIfinaBD
                 }
                 return obj3;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj4 == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj4;
+                throw new COMException(exception3.GetType().FullName + this.Message);
             }
             catch (Exception exception2)
             {
@@ -386,14 +380,10 @@ namespace KNmIfinaBD
                 pDataOUT = pDataOUTE;
                 return value;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                object[] pDataINE = (object[])pDataIN;
-                object[] pDataOUTE;
-                int value = this.com.EjecutarSQL(pDataINE, out pDataOUTE, out pStError);
-                pDataOUT = pDataOUTE;
-                return value;
+                throw new COMException(exception3.GetType().FullName + "  " + this.Message);
             }
             catch (Exception exception4)
             {

@@ -2,8 +2,11 @@ namespace KNmIfinaBD.Tests
 {
     using KNmIfinaBD;
     using System;
+    using System.IO;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
+    using System.Threading;
     using Xunit;
 
     public class KNmIfinaTest : IDisposable
@@ -11,6 +14,7 @@ namespace KNmIfinaBD.Tests
         private const int Puerto = 18523;
         private ServiceHost host = KNmIfinaWCF.Servicio.Abrir(Puerto);
         private readonly KNmIfina kactus = new KNmIfina();
+        private readonly TextWriter consola = Console.Out;
 
         public KNmIfinaTest()
         {
@@ -21,6 +25,27 @@ namespace KNmIfinaBD.Tests
         {
             this.kactus.Dispose();
             this.host.Close();
+            Console.SetOut(this.consola);
+        }
+
+        private class Lento : StringWriter
+        {
+            public override void WriteLine(string linea)
+            {
+                base.WriteLine(linea);
+                if (!linea.StartsWith("ProgramLogin"))
+                {
+                    Thread.Sleep(1000);
+                }
+            }
+        }
+
+        private StringWriter ServidorLento()
+        {
+            ((IContextChannel)typeof(KNmIfina).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this.kactus)).OperationTimeout = TimeSpan.FromMilliseconds(300);
+            Lento lento = new Lento();
+            Console.SetOut(lento);
+            return lento;
         }
 
         [Fact]
@@ -52,6 +77,10 @@ namespace KNmIfinaBD.Tests
             Assert.Equal(new object[] { "SELECT 1", "01" }, datos);
             Assert.Equal(1, this.kactus.EjecutarSQL(new object[] { "" }, out datos, out error));
             Assert.Equal("Sentencia vacía", error);
+            StringWriter lento = this.ServidorLento();
+            Assert.Throws<COMException>(() => this.kactus.EjecutarSQL(new object[] { "DELETE FROM EMPLEADOS" }, out datos, out error));
+            Assert.Equal(0, this.kactus.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
+            Assert.Single(lento.ToString().Split('\n'), linea => linea.StartsWith("EjecutarSQL DELETE"));
         }
 
         [Fact]
@@ -76,6 +105,10 @@ namespace KNmIfinaBD.Tests
             Assert.Equal(1, registros);
             Assert.Equal("", parametros);
             Assert.Contains("Empleados", ((string)this.kactus.AS_GetProviderNames()).Split(','));
+            StringWriter lento = this.ServidorLento();
+            Assert.Throws<COMException>(() => this.kactus.AS_ApplyUpdates("Empleados", paquete, -1, out errores, ref owner));
+            Assert.Equal(paquete, this.kactus.AS_GetRecords("Empleados", -1, out registros, 0, null, ref parametros, ref owner));
+            Assert.Single(lento.ToString().Split('\n'), linea => linea.StartsWith("AS_ApplyUpdates"));
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace KNmIfinaWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(Servicio));
-            host.AddServiceEndpoint(typeof(IKNmIfinaWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmIfina");
+            host.AddServiceEndpoint(typeof(IKNmIfinaWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/KNmIfina");
             host.Open();
             return host;
         }

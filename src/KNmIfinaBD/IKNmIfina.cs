@@ -15,6 +15,6 @@ namespace KNmIfinaBD
         int procesar(object pDataIn, out object pDataOut, out string pStError);
         int progreso(object pDataIn, out object pDataOut, out string pStError);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
     }
 }

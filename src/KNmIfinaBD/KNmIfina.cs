@@ -13,8 +13,8 @@ namespace KNmIfinaBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Servicio;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -513,17 +513,17 @@ namespace KNmIfinaBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            ServiceWrapper<ServiceReference.IKNmIfinaWCF> wrapper = new ServiceWrapper<ServiceReference.IKNmIfinaWCF>(valueA, valueB);
+            this.g_Servidor = pStServidor;
+            this.g_Servicio = pStServicio;
+            ServiceWrapper<ServiceReference.IKNmIfinaWCF> wrapper = new ServiceWrapper<ServiceReference.IKNmIfinaWCF>(pStServidor, pStServicio);
             this.com = wrapper.Channel;
         }
 
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_Servidor, this.g_Servicio);
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new COMException(this.g_Txterror);

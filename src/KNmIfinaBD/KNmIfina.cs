@@ -18,16 +18,15 @@ namespace KNmIfinaBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object objA;
-            object obj3;
+            object value;
             try
             {
-                objA = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (objA == null)
+                value = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (value == null)
                 {
                     return DBNull.Value;
                 }
-                return objA;
+                return value;
             }
             catch (FaultException exception)
             {
@@ -36,12 +35,12 @@ namespace KNmIfinaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj3 == null)
+                value = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (value == null)
                 {
                     return DBNull.Value;
                 }
-                return obj3;
+                return value;
             }
             catch (TimeoutException exception3)
             {
@@ -56,18 +55,18 @@ namespace KNmIfinaBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] objArray2;
+            object[] DataE;
             if (!(Data is DBNull))
             {
-                objArray2 = (object[])Data;
+                DataE = (object[])Data;
             }
             else
             {
-                objArray2 = new object[] { "" };
+                DataE = new object[] { "" };
             }
             try
             {
-                return this.com.AS_DataRequest(ProviderName, objArray2);
+                return this.com.AS_DataRequest(ProviderName, DataE);
             }
             catch (FaultException exception)
             {
@@ -76,7 +75,7 @@ namespace KNmIfinaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                return this.com.AS_DataRequest(ProviderName, objArray2);
+                return this.com.AS_DataRequest(ProviderName, DataE);
             }
             catch (TimeoutException exception2)
             {
@@ -172,20 +171,20 @@ namespace KNmIfinaBD
             {
                 Params = "";
             }
-            object[] objA;
+            object[] ParamsE;
             if (Params is object[] && !(Params is DBNull))
             {
-                objA = (object[])Params;
+                ParamsE = (object[])Params;
             }
             else
             {
-                objA = new object[] { Params };
+                ParamsE = new object[] { Params };
             }
             try
             {
-                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                object value = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsE, ref OwnerData);
                 Params = "";
-                return obj2;
+                return value;
             }
             catch (FaultException exception)
             {
@@ -194,16 +193,16 @@ namespace KNmIfinaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                object value = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsE, ref OwnerData);
                 Params = "";
-                return obj3;
+                return value;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objA, ref OwnerData);
+                object value = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ParamsE, ref OwnerData);
                 Params = "";
-                return obj4;
+                return value;
             }
             catch (Exception exception2)
             {
@@ -446,21 +445,21 @@ namespace KNmIfinaBD
         }
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] objArray;
+            object[] pDataINE;
             if (pDataIN is DBNull)
             {
-                objArray = new object[] { "" };
+                pDataINE = new object[] { "" };
             }
             else
             {
-                objArray = (object[])pDataIN;
+                pDataINE = (object[])pDataIN;
             }
             try
             {
-                object[] objArray2;
-                int num = this.com.Generic(objArray, out objArray2);
-                pDataOUT = objArray2;
-                return num;
+                object[] pDataOUTE;
+                int value = this.com.Generic(pDataINE, out pDataOUTE);
+                pDataOUT = pDataOUTE;
+                return value;
             }
             catch (FaultException exception)
             {

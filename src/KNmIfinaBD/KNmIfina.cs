@@ -172,7 +172,7 @@ namespace KNmIfinaBD
                 Params = "";
             }
             object[] ParamsE;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 ParamsE = (object[])Params;
             }
@@ -312,8 +312,7 @@ namespace KNmIfinaBD
 			try
             {
                 object[] pDataINE = (object[])pDataIN;
-                int value = this.com.GenerarRMT(pDataINE);
-				return value;
+                return this.com.GenerarRMT(pDataINE);
             }
             catch (FaultException exception)
             {
